@@ -213,6 +213,34 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
     #region Leaderboards
     public void DownloadScores(WorldInfo info, LeaderboardType type, int startIndex, int endIndex, LeaderboardFilter filter,  Action<List<Hashtable>> OnComplete, Action<string> OnFail)
     {
+        if (!IsSignedInAndConnected())
+        {
+            OnFail("Not signed in");
+            return;
+        }
+        ILeaderboard leaderboard = Social.CreateLeaderboard();
+        leaderboard.id = leaderboardToGPlayIDs[info.localFile.name];
+        leaderboard.timeScope = type == LeaderboardType.Daily ? TimeScope.Today : TimeScope.AllTime;
+        leaderboard.userScope = filter == LeaderboardFilter.Friends ? UserScope.FriendsOnly : UserScope.Global;
+        leaderboard.range = new UnityEngine.SocialPlatforms.Range(Mathf.Max(startIndex, 1), endIndex - Mathf.Max(startIndex, 1) + 1);
+        leaderboard.LoadScores((bool success) =>
+        {
+            if (!success)
+            {
+                OnFail("Error calling leaderboard.LoadScores");
+                return;
+            }
+            List<Hashtable> rows = new List<Hashtable>();
+            foreach (IScore score in leaderboard.scores)
+            {
+                Hashtable row = new Hashtable();
+                row["username"] = score.userID == Social.localUser.id ? Social.localUser.userName : score.userID;
+                row["score"] = score.value.ToString();
+                row["ranklabel"] = score.rank.ToString();
+                rows.Add(row);
+            }
+            OnComplete(rows);
+        });
     }
     
     public void CancelScoreAndAvatarDownload()

@@ -667,6 +667,7 @@ Debug.Log("Push selected object", selected);
 		if(UICamera.currentScheme == UICamera.ControlScheme.Touch && selected != null){
 			return;
 		}
+		UICamera.selectedObject = selected;
 	}
 	
 	public static void NotifyNGUIChangedSelection(GameObject selection){

@@ -1,0 +1,6 @@
+public enum CameraMode
+{
+    Default,
+    ThirdPerson = Default,
+    FirstPerson
+}

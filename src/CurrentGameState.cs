@@ -1,0 +1,8 @@
+public enum CurrentGameState
+{
+    GS_Unititialized,
+    GS_LaunchScreen,
+    GS_Playing,
+    GS_GameOver,
+    GS_EditMode
+}

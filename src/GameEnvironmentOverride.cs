@@ -1,0 +1,6 @@
+public class GameEnvironmentOverride
+{
+    public string fileName;
+    public string filePath;
+    public int startStageIndex;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IHorizontalDraggable
+{
+    void UpdateOffset(Vector3 offset);
+}

@@ -1,0 +1,5 @@
+public enum IOSTouchMode
+{
+    TouchArea,
+    ForceTouch
+}

@@ -1,0 +1,27 @@
+public enum ItemID
+{
+    Undefined,
+    Feature_Multiplier,
+    Feature_UserWorldPortals,
+    Feature_BadgeArea2,
+    Feature_ApocalypseMode,
+    Feature_LabyrinthMode,
+    Item_AbilitySlot2,
+    Item_AbilitySlot3,
+    Ability_Magnet,
+    Ability_StartShield,
+    Ability_StartJump,
+    Ability_MagnetPlus,
+    Decal_Stripes,
+    Decal_Star,
+    Decal_Chevron,
+    Decal_Ring,
+    Decal_Bolt,
+    Decal_Wings,
+    Decal_Sun,
+    Decal_Comet,
+    Decal_Triangle,
+    Decal_Crown,
+    Decal_Planet,
+    Decal_Halo
+}

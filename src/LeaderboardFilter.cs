@@ -1,0 +1,5 @@
+public enum LeaderboardFilter
+{
+    World,
+    Friends
+}

@@ -1,0 +1,3 @@
+public class NGUIScreen_RelayInvite : NGUIScreen_Base
+{
+}

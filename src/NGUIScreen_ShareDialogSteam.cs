@@ -1,0 +1,3 @@
+public class NGUIScreen_ShareDialogSteam : NGUIScreen_Base
+{
+}

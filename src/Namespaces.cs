@@ -1,0 +1,3 @@
+namespace Platforms { }
+namespace Core { }
+namespace CustomExtensions { }

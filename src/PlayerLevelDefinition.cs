@@ -1,0 +1,12 @@
+[System.Serializable]
+public class PlayerLevelDefinition
+{
+    public int      mLevel;
+    public ItemID[] mUnlocks;
+
+    public PlayerLevelDefinition ( int level, params ItemID[] unlocks )
+    {
+        mLevel   = level;
+        mUnlocks = unlocks;
+    }
+}

@@ -1,0 +1,9 @@
+public enum PlayerStatType
+{
+    RoundsPlayed,
+    SecondsPlayed,
+    MultiplierReached,
+    Score,
+    Distance,
+    TrisCollected
+}

@@ -1,0 +1,5 @@
+public class SavedWorldState
+{
+    public WorldInfo worldInfo;
+    public int region;
+}

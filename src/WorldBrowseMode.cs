@@ -1,0 +1,7 @@
+public enum WorldBrowseMode
+{
+    Default,
+    BuiltIn,
+    UserWorlds,
+    LevelEditor
+}

@@ -1,0 +1,4 @@
+public class WorldSaveData
+{
+    public WorldDefinition worldDef;
+}

@@ -1,0 +1,33 @@
+// Stands in for Unity Ads (legacy API): a placement is ready and its ad ends on the next frame as StandInSettings.AdResult says (Finished, Skipped, Failed, NotReady).
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Failed, Skipped, Finished }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback { get; set; }
+    }
+
+    public static class Advertisement
+    {
+        public static bool IsReady(string placementId)
+        {
+            return StandInSettings.AdResult != "NotReady";
+        }
+
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            ShowResult result = ShowResult.Finished;
+            if (!IsReady(placementId) || StandInSettings.AdResult == "Failed")
+                result = ShowResult.Failed;
+            else if (StandInSettings.AdResult == "Skipped")
+                result = ShowResult.Skipped;
+
+            Debug.Log("Ad '" + placementId + "' shown: " + result);
+            if (showOptions != null && showOptions.resultCallback != null)
+                StandInFrame.Later(() => showOptions.resultCallback(result));
+        }
+    }
+}

@@ -1,0 +1,64 @@
+// Stands in for the Unity engine's sound: nothing is heard; plays are recorded in AudioSource.plays.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum AudioSpeakerMode { Raw = 0, Mono = 1, Stereo = 2, Quad = 3, Surround = 4, Mode5point1 = 5, Mode7point1 = 6, Prologic = 7 }
+
+    public static class AudioSettings
+    {
+        public static AudioSpeakerMode speakerMode { get { return AudioSpeakerMode.Stereo; } }
+    }
+
+    public sealed class AudioClip : Object
+    {
+        public float length { get { return 0f; } }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static bool pause { get; set; }
+        public static float volume { get; set; } = 1f;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public struct Played
+        {
+            public AudioSource source;
+            public AudioClip clip;
+            public float volumeScale;
+            public bool oneShot;
+        }
+
+        // Every Play and PlayOneShot, in order, for tests to read.
+        public static readonly List<Played> plays = new List<Played>();
+
+        [System.NonSerialized] bool m_Playing;
+        public AudioClip clip;
+        public float volume = 1f, pitch = 1f;
+        public bool loop;
+
+        // Clips hold no sound (length 0), so only a looping source goes on playing.
+        public bool isPlaying { get { return m_Playing && loop; } }
+        public void Play()
+        {
+            m_Playing = true;
+            plays.Add(new Played { source = this, clip = clip, volumeScale = 1f });
+        }
+        public void Stop() { m_Playing = false; }
+        public void Pause() { m_Playing = false; }
+        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            plays.Add(new Played { source = this, clip = clip, volumeScale = volumeScale, oneShot = true });
+        }
+
+        internal static void Reset()
+        {
+            plays.Clear();
+            AudioListener.pause = false;
+            AudioListener.volume = 1f;
+        }
+    }
+}
