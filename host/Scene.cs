@@ -436,7 +436,7 @@ public static class Scene
     {
         foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
-            if (field.IsNotSerialized || field.GetValue(owner) is UnityEngine.Object value && value)
+            if (field.Attributes.HasFlag(FieldAttributes.NotSerialized) || field.GetValue(owner) is UnityEngine.Object value && value)
             {
                 continue;
             }
