@@ -65,19 +65,30 @@ public static class Program
                 break;
             case "key":
                 string[] keyArgs = rest.Split(' ');
-                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), keyArgs[0], true);
-                Input.SetKey(key, true);
+                string[] keyNames = keyArgs[0].Split('+');
+                foreach (string keyName in keyNames)
+                {
+                    Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), keyName, true), true);
+                }
                 Wait(keyArgs.Length > 1 ? float.Parse(keyArgs[1]) : FrameStep);
-                Input.SetKey(key, false);
+                foreach (string keyName in keyNames)
+                {
+                    Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), keyName, true), false);
+                }
                 Wait(0.1f);
                 break;
             case "type":
                 string[] typeArgs = rest.Split(new char[] { ' ' }, 2);
                 GameObject field = Find(typeArgs[0]);
                 UIInput input = field ? field.GetComponentInChildren<UIInput>() : null;
+                UISlider slider = field ? field.GetComponent<UISlider>() : null;
                 if (input)
                 {
                     input.value = typeArgs.Length > 1 ? typeArgs[1] : string.Empty;
+                }
+                else if (slider)
+                {
+                    slider.value = float.Parse(typeArgs[1]);
                 }
                 Wait(0.1f);
                 break;

@@ -144,6 +144,7 @@ public static class Scene
             }
         }
         Message(Button(manager.screen_DemoSplash.gameObject, "DismissBtn", "OK"), manager.screen_DemoSplash.gameObject, "OnDismiss");
+        Activator(manager.screen_GameOver.configureShipBtn, manager.screen_Player.gameObject, true);
 
         GameObject hint = manager.hintHighlight_Parent;
         manager.hintHighlight_Scale.transform.parent = hint.transform;
@@ -312,14 +313,18 @@ public static class Scene
         Message(MakeButton(player.btn_Prev = Obj("PrevBtn", go), "<").gameObject, go, "BrowseLeft");
         Back(go);
         go.AddComponent<HorizontalBrowserInput>().listener = player;
+        Projector leftWing = player.shipLeftAnchor.gameObject.AddComponent<Projector>();
+        Projector rightWing = player.shipRightAnchor.gameObject.AddComponent<Projector>();
+        leftWing.material = new Material { name = "LeftWingDecal" };
+        rightWing.material = new Material { name = "RightWingDecal" };
         foreach (NGUIScreen_Badge badges in new NGUIScreen_Badge[] { player.badgesLeftScreen, player.badgesRightScreen })
         {
             badges.availableBadgeList = Add<NGUI_ListPopulator>(badges.gameObject, "BadgeList");
             badges.availableBadgeList.gameObject.AddComponent<UIGrid>();
             GameObject badgeRow = ListRow(badges.availableBadgeList.gameObject, "name", "overlay");
             Add<UITexture>(badgeRow, "icon");
-            badges.leftWing = player.shipLeftAnchor.gameObject.AddComponent<Projector>();
-            badges.rightWing = player.shipRightAnchor.gameObject.AddComponent<Projector>();
+            badges.leftWing = leftWing;
+            badges.rightWing = rightWing;
         }
         Fill(player.statsScreen, player.statsScreen.gameObject);
         ListRow(player.statsScreen.statsList.gameObject, "name", "value");
@@ -351,6 +356,7 @@ public static class Scene
         Message(Button(options.page_Visuals, "QualityPrev", "<"), go, "onClickQuality_Prev");
         options.fullscreenCheck = Add<UIToggle>(options.page_Visuals, "Fullscreen");
         options.disableVSyncCheck = Add<UIToggle>(options.page_Visuals, "DisableVSync");
+        Activator(Button(go, "VisualsTab", "VISUALS"), options.page_Visuals, true);
         GameObject controlsTab = Button(go, "ControlsTab", "CONTROLS");
         Activator(controlsTab, options.page_Controls, true);
         Message(controlsTab, go, "ControlTabActivated");
@@ -362,11 +368,11 @@ public static class Scene
         options.inputButtonList = Add<NGUI_ListPopulator>(options.page_Controls, "InputList");
         options.inputButtonList.gameObject.AddComponent<UIGrid>();
         options.inputButtonList.gameObject.AddComponent<UIKeyNavigation>();
-        GameObject row = ListRow(options.inputButtonList.gameObject, "action", "button_0", "button_1");
+        GameObject row = ListRow(options.inputButtonList.gameObject, "action");
         for (int i = 0; i < 2; i++)
         {
             GameObject binding = Button(row, "btn_" + i, null);
-            Add<UILabel>(binding, "label");
+            Add<UILabel>(binding, "button_" + i);
             Message(binding, go, "ClickAssignButton" + i);
         }
         options.generalButtonGrid = options.page_General.AddComponent<UIGrid>();

@@ -493,7 +493,7 @@ public class NGUIScreen_Options : NGUIScreen_Base
 		SetupForbiddenKeys( ButtonNames[actionIndex]);
 
 		cInput.ChangeKey(ButtonNames[actionIndex],1);
-		UILabel btnLabel = source.transform.Find("label").gameObject.GetComponent<UILabel>();
+		UILabel btnLabel = source.transform.Find("button_0").gameObject.GetComponent<UILabel>();
 		StartCoroutine( DoInputBinding( source, actionIndex, 1, btnLabel ) );
 	}
 	
@@ -505,7 +505,7 @@ public class NGUIScreen_Options : NGUIScreen_Base
 		SetupForbiddenKeys( ButtonNames[actionIndex]);
 		
 		cInput.ChangeKey(ButtonNames[actionIndex],2);
-		UILabel btnLabel = source.transform.Find("label").gameObject.GetComponent<UILabel>();
+		UILabel btnLabel = source.transform.Find("button_1").gameObject.GetComponent<UILabel>();
 		StartCoroutine( DoInputBinding( source, actionIndex, 2, btnLabel ) );
 	}
 
