@@ -414,9 +414,8 @@ public static class Scene
         Add<UILabel>(dialog.inputBox.gameObject, "Label");
 
         NGUIScreen_Login login = manager.loginScreen;
-        Add<UIInput>(Obj("Login_Username", login.gameObject), "Input").gameObject.AddComponent<UILabel>();
-        Add<UILabel>(Obj("Login_Password", login.gameObject), "Label");
-        login.passwordInput = Add<UIInput>(login.gameObject, "PasswordInput");
+        Add<UILabel>(login.gameObject, "Login_Username").gameObject.AddComponent<UIInput>();
+        login.passwordInput = Add<UILabel>(login.gameObject, "Login_Password").gameObject.AddComponent<UIInput>();
         Add<UILabel>(Obj("Login_Msg", login.gameObject), "Label");
         login.login_btn = Button(login.gameObject, "LoginBtn", "LOG IN");
         login.offline_btn = Button(login.gameObject, "OfflineBtn", "PLAY OFFLINE");

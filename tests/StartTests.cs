@@ -13,5 +13,10 @@ public class StartTests
         Assert.True(Platform.IsSignedIn() == true);
         Assert.True(Platform.IsLimitedDemo());
         Assert.Equal(GameState.START_LIVES, game.mDemoLives);
+        Assert.Contains(game.mAllGameTypes, w => w.localFile.name == "Basic");
+        Assert.Equal(1, game.mStats.Level);
+        Assert.NotNull(game.serverInfo);
+        Assert.Equal(1f, game.mOptions.mMusicVolume);
+        Assert.True(game.mMusicGenerator.GetComponent<UnityEngine.AudioSource>().isPlaying);
     }
 }
