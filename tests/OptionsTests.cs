@@ -12,7 +12,7 @@ public class OptionsTests
     public void VolumesAreSavedOnExitAndLoadedAtTheNextLaunch()
     {
         Game.Start();
-        Game.Run("click optionsButton", "type MusicVolume 0.3", "type FxVolume 0.6", "wait 0.5", "click BackBtn");
+        Game.Run("click optionsButton", "type MusicVolume 0.3", "type FxVolume 0.6", "wait 0.5", "key Escape");
 
         Assert.False(Options().gameObject.activeSelf);
         Assert.Equal(0.3f, GameState.Instance().mMusicGenerator.GetComponent<AudioSource>().volume);
