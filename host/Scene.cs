@@ -43,6 +43,7 @@ public static class Scene
         game.primaryCamera = mainCamera;
         game.primaryCameraRoot = cameraRoot.transform;
         game.VRUICamera = vrCamera;
+        game.vrRearViewBlock = Obj("VRRearViewBlock", persistent);
         game.mPlayerStartPoint = Obj("PlayerStart", world).transform;
         game.cameraStartTransform = Obj("CameraStart", world).transform;
         game.mHorizonRoot = Obj("HorizonRoot", world);

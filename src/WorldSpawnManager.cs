@@ -279,7 +279,7 @@ public class WorldSpawnManager : MonoBehaviour
             int col = o.gridIdx % width;
             Vector3 pos = new Vector3(chunkX + (row + 0.5f) * CELL_SIZE,
                                       (o.classIdx == CLASS_BUILDING) ? 0f : flightY,
-                                      chunkZ + (col - width / 2 + 0.5f) * CELL_SIZE);
+                                      chunkZ + (col - width / 2) * CELL_SIZE);
 
             SpawnObjectScriptBase obj = Spawn(o.classIdx, pos);
             if (o.classIdx == CLASS_POWERUP)
