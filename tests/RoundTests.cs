@@ -3,16 +3,18 @@ using Xunit;
 
 public class RoundTests
 {
-    static GameState Play(params string[] options)
+    // Plays the first world; seed 2 makes the powerup in the craft's line a jump.
+    public static GameState Play(params string[] options)
     {
         GameState game = Game.Start(options);
+        game.FixedSeed = 2;
         Game.Run("click worldsButton", "click buttonList/0", "wait 2");
         return game;
     }
 
-    static bool PipLit(NGUIScreen_GameHud hud, int i)
+    public static bool PipLit(int i)
     {
-        return hud.multiplierPipGrid.transform.GetChild(i).Find("ActiveVisual").gameObject.activeSelf;
+        return NGUIManager.Instance().gameHUD.multiplierPipGrid.transform.GetChild(i).Find("ActiveVisual").gameObject.activeSelf;
     }
 
     [Fact]
@@ -44,11 +46,13 @@ public class RoundTests
 
         Assert.True(game.mPlayer.transform.position.x > x + 60);
         Assert.Equal(3, game.mPlayer.LastRoundCoinsCollected());
-        Assert.True(PipLit(hud, 2));
-        Assert.False(PipLit(hud, 3));
+        Assert.True(PipLit(2));
+        Assert.False(PipLit(3));
         Assert.Equal(game.mPlayer.Score().ToString("n0"), hud.scoreLabel.text);
 
-        Game.Run("wait 3");
+        Game.Run("wait 1");
+        Assert.Equal("1/3", hud.pickupSlots[0].counterLabel.text);
+        Game.Run("wait 2");
 
         Assert.Equal(CurrentGameState.GS_GameOver, game.mCurrentState);
         Assert.Equal("Building", game.mPlayer.DeathMethod);
@@ -94,5 +98,30 @@ public class RoundTests
         Assert.False(game.Paused());
         Assert.True(game.mPlayer == null);
         Assert.Contains("[Screen_Launch]", Game.Show());
+    }
+
+    [Fact]
+    public void APortalLeadsToALocalPortalWorldAndBackAtTheNextRegion()
+    {
+        GameState game = Play("--debug");
+        WorldSpawnManager.REGION_LENGTH = 400;
+        Game.Run("key P", "wait 2");
+
+        Assert.True(game.inPortalWorld);
+        Assert.False(game.Paused());
+        Assert.Contains(game.mLocalPortalWorlds, w => w.name == game.worldDef.worldName);
+        Assert.Contains("userWorldMsg_WorldName: " + game.worldDef.worldName, Game.Show());
+        Assert.True(game.roundStats.enteredPortal);
+        long score = game.mPlayer.Score();
+
+        Game.Run("wait 3");
+        Assert.True(NGUIManager.Instance().gameHUD.portalIndicatorObj.activeSelf);
+        Game.Run("wait 2");
+
+        Assert.False(game.inPortalWorld);
+        Assert.Equal("Basic", game.worldDef.worldName);
+        Assert.Equal(1, game.mPlayer.Stage());
+        Assert.True(game.mPlayer.Score() > score);
+        Assert.False(NGUIManager.Instance().gameHUD.portalIndicatorObj.activeSelf);
     }
 }
