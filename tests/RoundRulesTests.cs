@@ -41,7 +41,10 @@ public class RoundRulesTests
         UserWorldPortal portal = new GameObject("TestPortal").AddComponent<UserWorldPortal>();
         portal.portalObject = new GameObject("PortalObject");
         portal.portalCore = new GameObject("PortalCore");
-        portal.portalCollider = portal.gameObject.AddComponent<BoxCollider>();
+        BoxCollider trigger = portal.gameObject.AddComponent<BoxCollider>();
+        trigger.isTrigger = true;
+        trigger.size = new Vector3(8, 8, 8);
+        portal.portalCollider = trigger;
         portal.spawnChance = 1f;
         portal.mMinStage = minStage;
         portal.minDistanceBetweenPortals = spacing;
@@ -72,6 +75,11 @@ public class RoundRulesTests
         game.roundStats.enteredPortal = true;
         Game.Run("wait 1.1");
         Assert.False(Portal(0, 100f).portalObject.activeSelf);
+
+        game.roundStats.enteredPortal = false;
+        open.transform.position = game.mPlayer.transform.position + Vector3.right * 30;
+        Game.Run("wait 1.5");
+        Assert.True(game.inPortalWorld);
     }
 
     [Fact]
