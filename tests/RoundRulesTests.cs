@@ -110,24 +110,31 @@ public class RoundRulesTests
     }
 
     [Fact]
-    public void JumpsAndShieldsGetPastBuildingsAndTrisRaiseTheMultiplier()
+    public void StartAbilitiesJumpsAndShieldsGetPastBuildingsAndTrisRaiseTheMultiplier()
     {
-        GameState game = RoundTests.Play("--android");
-        game.mStats.Level = 2;
+        GameState game = Game.Start("--android");
+        game.FixedSeed = 2;
+        game.mStats.Level = 16;
+        game.mStats.mAssignedAbilities = new int[] { 2, 1, -1 };
+        Game.Run("click worldsButton", "click buttonList/0", "wait 2");
+        NGUIScreen_GameHud hud = NGUIManager.Instance().gameHUD;
+        Assert.Equal("jump-ability", hud.abilitySlots[0].icon.spriteName);
+        Assert.False(hud.abilitySlots[2].holder.activeSelf);
+        Assert.Equal("1/3", hud.pickupSlots[1].counterLabel.text);
+
         Game.Run("wait 1.8");
         Assert.Equal(2, game.roundStats.multiplier);
-        Assert.Equal(1, game.mPlayer.NumJumpPowerups);
+        Assert.Equal(2, game.mPlayer.NumJumpPowerups);
 
         Game.Run("click JumpButton", "wait 1.5");
         Assert.Equal(CurrentGameState.GS_Playing, game.mCurrentState);
         Assert.True(game.mPlayer.transform.position.x > 500);
-        Assert.Equal(0, game.mPlayer.NumJumpPowerups);
+        Assert.Equal(1, game.mPlayer.NumJumpPowerups);
 
-        game.mPlayer.NotifyTouchedPowerup(Powerup.PowerupType.PT_Shield, null);
         long score = game.mPlayer.Score();
         Game.Run("wait 5");
         Assert.Equal(CurrentGameState.GS_Playing, game.mCurrentState);
-        Assert.Equal("0/3", NGUIManager.Instance().gameHUD.pickupSlots[1].counterLabel.text);
+        Assert.Equal("0/3", hud.pickupSlots[1].counterLabel.text);
         Assert.True(game.mPlayer.Score() >= score + 2 * 480);
     }
 }
