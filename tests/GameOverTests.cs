@@ -1,0 +1,118 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class GameOverTests
+{
+    // Plays the first world (or the next round, from the game-over screen) until the sun sets.
+    public static void PlayRound(GameState game, bool again = false)
+    {
+        Game.Run(again ? "click PlayAgainBtn" : "click worldsButton", again ? "wait 0.1" : "click buttonList/0");
+        for (int i = 0; i < 200 && game.mCurrentState != CurrentGameState.GS_GameOver; i++)
+        {
+            Game.Run("wait 1");
+        }
+    }
+
+    [Fact]
+    public void GameOverCountsTheScoreGivesXPAndLevelsUp()
+    {
+        GameState game = Game.Start();
+        PlayRound(game);
+        long score = game.mPlayer.Score();
+        Game.Run("wait 1");
+        long counted = long.Parse(NGUIManager.Instance().screen_GameOver.scoreLabel.text.Replace(",", ""));
+        Assert.InRange(counted, 1, score - 1);
+
+        Game.Run("wait 10");
+        string screen = Game.Show();
+        Assert.Contains("Label: " + score.ToString("n0"), screen);
+        Assert.Contains("HighscoreBanner: NEW HIGHSCORE", screen);
+        Assert.Contains("RankLabel: Daily Rank: 1", screen);
+        Assert.Contains("Fly for 30 seconds in one run", screen);
+        Assert.Contains("(PlayAgainBtn) Lives 9", screen);
+        Assert.Equal(score, SaveGame.GetLong("BasicHighscore", 0));
+        Assert.Equal(1, game.mStats.mXpTowardsNextLevel);
+
+        PlayRound(game, true);
+        Game.Run("wait 3", "click hintHighlight_Ok", "wait 10");
+        screen = Game.Show();
+        Assert.DoesNotContain("NEW HIGHSCORE", screen);
+        Assert.Contains("Label: UNLOCKED LEVEL 2", screen);
+        Assert.Contains("ItemInfoHeader: Multiplier", screen);
+
+        Game.Run("click NextBtn", "wait 3");
+        screen = Game.Show();
+        Assert.DoesNotContain("[Screen_Levelup]", screen);
+        Assert.Contains("Label: Level: 2/50", screen);
+        Assert.Contains("(PlayAgainBtn) Lives 8", screen);
+        Assert.Equal(2, SaveGame.GetInt(PlayerStats.STATNAME_LEVEL, 0));
+
+        Game.Run("click HomeBtn", "wait 5");
+        Assert.Equal(CurrentGameState.GS_LaunchScreen, game.mCurrentState);
+    }
+
+    [Fact]
+    public void RankFailsWithoutSignIn()
+    {
+        GameState game = Game.Start("--refuse-signin");
+        PlayRound(game);
+        Game.Run("wait 10");
+        Assert.Contains("RankLabel: Couldn't Calculate Rank...", Game.Show());
+    }
+
+    [Theory]
+    [InlineData("Finished", 3)]
+    [InlineData("Skipped", 0)]
+    public void OutOfLivesWatchesAnAd(string ad, int lives)
+    {
+        GameState game = Game.Start("--ads", ad);
+        game.mDemoLives = 1;
+        PlayRound(game);
+        Game.Run("wait 10");
+        Assert.Contains("(PlayAgainBtn) Watch ad", Game.Show());
+        Assert.Equal(0, SaveGame.GetInt("DemoLives", -1));
+
+        Game.Run("click PlayAgainBtn", "wait 1");
+        Assert.Equal(lives, game.mDemoLives);
+        Assert.Equal(lives, SaveGame.GetInt("DemoLives", -1));
+        Assert.Equal(CurrentGameState.GS_GameOver, game.mCurrentState);
+    }
+
+    [Fact]
+    public void OfflineWaitsThirtySecondsForLives()
+    {
+        GameState game = Game.Start("--offline");
+        game.mDemoLives = 1;
+        PlayRound(game);
+        Game.Run("wait 10", "click PlayAgainBtn", "wait 29");
+        Assert.Contains("Internet is not available", Game.Show());
+        Assert.Equal(0, game.mDemoLives);
+
+        Game.Run("wait 2");
+        Assert.Equal(GameState.LIVES, game.mDemoLives);
+        Assert.DoesNotContain("Internet is not available", Game.Show());
+    }
+
+    [Fact]
+    public void FullVersionPurchaseIsAnsweredUnpaid()
+    {
+        GameState game = Game.Start();
+        game.mDemoLives = 1;
+        PlayRound(game);
+        Game.Run("wait 10", "click FullVersionBtn", "wait 1");
+        Assert.Contains("not purchased", Game.Log.ToString());
+        Assert.True(Platform.IsLimitedDemo());
+        Assert.Contains("(FullVersionBtn)", Game.Show());
+
+        // Paid, as only a test may make it: the full version then plays on with no lives left.
+        typeof(GooglePlayPlatform).GetField("mIsDemoMode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Object.FindObjectOfType<GooglePlayPlatform>(), false);
+        Game.Run("click HomeBtn", "wait 5");
+        PlayRound(game);
+        Game.Run("wait 10");
+        Assert.DoesNotContain("(FullVersionBtn)", Game.Show());
+        Game.Run("click PlayAgainBtn", "wait 1");
+        Assert.Equal(CurrentGameState.GS_Playing, game.mCurrentState);
+    }
+}
