@@ -77,7 +77,7 @@ public class NGUIScreen_GameOver : NGUIScreen_Base
 		}
 		else
 		{
-			fullVersionLabel.text += "\n" + Platform.GetFullVersionPriceString();
+			fullVersionLabel.text = fullVersionLabel.text.Split('\n')[0] + "\n" + Platform.GetFullVersionPriceString();
 			fullVersionBtn.SetActive(true);
 		}
 

@@ -47,6 +47,7 @@ public class GameOverTests
         Assert.DoesNotContain("[Screen_Levelup]", screen);
         Assert.Contains("Label: Level: 2/50", screen);
         Assert.Contains("(PlayAgainBtn) Lives 8", screen);
+        Assert.Equal("FULL VERSION\n", NGUIManager.Instance().screen_GameOver.fullVersionLabel.text);
         Assert.Equal(2, SaveGame.GetInt(PlayerStats.STATNAME_LEVEL, 0));
 
         Game.Run("click HomeBtn", "wait 5");
@@ -78,6 +79,19 @@ public class GameOverTests
         Assert.Equal(lives, game.mDemoLives);
         Assert.Equal(lives, SaveGame.GetInt("DemoLives", -1));
         Assert.Equal(CurrentGameState.GS_GameOver, game.mCurrentState);
+    }
+
+    [Fact]
+    public void WorldsScreenOffersAnAdAtZeroLives()
+    {
+        GameState game = Game.Start();
+        game.mDemoLives = 0;
+        Game.Run("click worldsButton");
+        Assert.Contains("label: Watch ad to Play", Game.Show());
+
+        Game.Run("click buttonList/0", "wait 1");
+        Assert.Equal(GameState.LIVES, game.mDemoLives);
+        Assert.Contains("label: Play", Game.Show());
     }
 
     [Fact]
