@@ -94,6 +94,18 @@ public class GameOverTests
         Assert.Contains("label: Play", Game.Show());
     }
 
+    [Theory]
+    [InlineData(6, 3)]
+    [InlineData(1, 0)]
+    public void LivesComeBackFiveMinutesAfterTheLast(int minutesAgo, int lives)
+    {
+        Game.Start();
+        SaveGame.SetInt("DemoLives", 0);
+        SaveGame.SetLong("lifeSaveTime", System.DateTime.Now.AddMinutes(-minutesAgo).Ticks);
+        SaveGame.Save(false, false, false);
+        Assert.Equal(lives, Game.StartWithData(StandInSettings.PersistentDataPath).mDemoLives);
+    }
+
     [Fact]
     public void OfflineWaitsThirtySecondsForLives()
     {
