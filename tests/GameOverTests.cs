@@ -1,6 +1,6 @@
-using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 public class GameOverTests
@@ -132,8 +132,13 @@ public class GameOverTests
         Assert.True(Platform.IsLimitedDemo());
         Assert.Contains("(FullVersionBtn)", Game.Show());
 
+        // A purchase answered with no receipt that validates unlocks nothing.
+        GooglePlayPlatform platform = Object.FindObjectOfType<GooglePlayPlatform>();
+        platform.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition("full", ProductType.NonConsumable))));
+        Assert.True(Platform.IsLimitedDemo());
+
         // Paid, as only a test may make it: the full version then plays on with no lives left.
-        typeof(GooglePlayPlatform).GetField("mIsDemoMode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Object.FindObjectOfType<GooglePlayPlatform>(), false);
+        typeof(GooglePlayPlatform).GetField("mIsDemoMode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(platform, false);
         Game.Run("click HomeBtn", "wait 5");
         PlayRound(game);
         Game.Run("wait 10");
