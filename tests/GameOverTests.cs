@@ -6,7 +6,7 @@ using Xunit;
 public class GameOverTests
 {
     // Plays the first world (or the next round, from the game-over screen) until the sun sets.
-    public static void PlayRound(GameState game, bool again = false)
+    internal static void PlayRound(GameState game, bool again = false)
     {
         Game.Run(again ? "click PlayAgainBtn" : "click worldsButton", again ? "wait 0.1" : "click buttonList/0");
         for (int i = 0; i < 200 && game.mCurrentState != CurrentGameState.GS_GameOver; i++)
