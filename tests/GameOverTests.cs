@@ -19,36 +19,40 @@ public class GameOverTests
     public void GameOverCountsTheScoreGivesXPAndLevelsUp()
     {
         GameState game = Game.Start();
+        // One XP short of level 2, with a round played before: this round completes "Play 2 rounds".
+        game.mStats.mXpTowardsNextLevel = 2;
+        game.mStats.mTotalStats[(int)PlayerStatType.RoundsPlayed] = 1;
         PlayRound(game);
         long score = game.mPlayer.Score();
         Game.Run("wait 1");
         long counted = long.Parse(NGUIManager.Instance().screen_GameOver.scoreLabel.text.Replace(",", ""));
         Assert.InRange(counted, 1, score - 1);
 
-        Game.Run("wait 10");
+        Game.Run("wait 3", "click hintHighlight_Ok", "wait 10");
         string screen = Game.Show();
-        Assert.Contains("Label: " + score.ToString("n0"), screen);
         Assert.Contains("HighscoreBanner: NEW HIGHSCORE", screen);
         Assert.Contains("RankLabel: Daily Rank: 1", screen);
-        Assert.Contains("Fly for 30 seconds in one run", screen);
-        Assert.Contains("(PlayAgainBtn) Lives 9", screen);
-        Assert.Equal(score, SaveGame.GetLong("BasicHighscore", 0));
-        Assert.Equal(1, game.mStats.mXpTowardsNextLevel);
-
-        PlayRound(game, true);
-        Game.Run("wait 3", "click hintHighlight_Ok", "wait 10");
-        screen = Game.Show();
-        Assert.DoesNotContain("NEW HIGHSCORE", screen);
         Assert.Contains("Label: UNLOCKED LEVEL 2", screen);
         Assert.Contains("ItemInfoHeader: Multiplier", screen);
 
         Game.Run("click NextBtn", "wait 3");
         screen = Game.Show();
         Assert.DoesNotContain("[Screen_Levelup]", screen);
+        Assert.Contains("Label: " + score.ToString("n0"), screen);
         Assert.Contains("Label: Level: 2/50", screen);
+        Assert.Contains("Fly for 30 seconds in one run", screen);
+        Assert.Contains("(PlayAgainBtn) Lives 9", screen);
+        Assert.Equal(score, SaveGame.GetLong("BasicHighscore", 0));
+        Assert.Equal(2, SaveGame.GetInt(PlayerStats.STATNAME_LEVEL, 0));
+
+        SaveGame.SetLong("BasicHighscore", score * 100);
+        PlayRound(game, true);
+        Game.Run("wait 10");
+        screen = Game.Show();
+        Assert.DoesNotContain("NEW HIGHSCORE", screen);
+        Assert.Equal(score * 100, SaveGame.GetLong("BasicHighscore", 0));
         Assert.Contains("(PlayAgainBtn) Lives 8", screen);
         Assert.Equal("FULL VERSION\n", NGUIManager.Instance().screen_GameOver.fullVersionLabel.text);
-        Assert.Equal(2, SaveGame.GetInt(PlayerStats.STATNAME_LEVEL, 0));
 
         Game.Run("click HomeBtn", "wait 5");
         Assert.Equal(CurrentGameState.GS_LaunchScreen, game.mCurrentState);

@@ -25,16 +25,18 @@ public class SaveTests
     public void ProgressSurvivesASecondStart()
     {
         GameState game = Game.Start();
+        game.mStats.mXpTowardsNextLevel = 1;
         GameOverTests.PlayRound(game);
         Game.Run("wait 10");
         long score = game.mPlayer.Score();
+        int xp = game.mStats.mXpTowardsNextLevel;
         int[] objectives = (int[])game.mStats.mCurrentObjectives.Clone();
 
         game = Game.StartWithData(StandInSettings.PersistentDataPath);
         Assert.Equal(score, SaveGame.GetLong("BasicHighscore", 0));
         Assert.Equal(1L, game.mStats.mTotalStats[(int)PlayerStatType.RoundsPlayed]);
         Assert.IsType<long>(SaveGame.LocalSaveData()[PlayerStatType.RoundsPlayed.ToString()]);
-        Assert.Equal(1, game.mStats.mXpTowardsNextLevel);
+        Assert.Equal(xp, game.mStats.mXpTowardsNextLevel);
         Assert.Equal(objectives, game.mStats.mCurrentObjectives);
         Assert.Equal(GameState.START_LIVES - 1, game.mDemoLives);
     }
