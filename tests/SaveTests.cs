@@ -39,6 +39,12 @@ public class SaveTests
         Assert.Equal(xp, game.mStats.mXpTowardsNextLevel);
         Assert.Equal(objectives, game.mStats.mCurrentObjectives);
         Assert.Equal(GameState.START_LIVES - 1, game.mDemoLives);
+
+        // With the local save lost, the highscore comes back from the board.
+        File.Delete(Path.Combine(StandInSettings.PersistentDataPath, "PlayerPrefs.txt"));
+        game = Game.StartWithData(StandInSettings.PersistentDataPath);
+        Assert.Equal(score, SaveGame.GetLong("BasicHighscore", 0));
+        Assert.Equal(0L, game.mStats.mTotalStats[(int)PlayerStatType.RoundsPlayed]);
     }
 
     [Fact]
