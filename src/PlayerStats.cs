@@ -47,7 +47,7 @@ public class PlayerStats : MonoBehaviour
     };
 
     public ItemUnlock[] mItemUnlocks = {
-        new ItemUnlock ( ItemID.Feature_Multiplier,       "Multiplier",        "Every five tris you collect raise your point multiplier." ),
+        new ItemUnlock ( ItemID.Feature_Multiplier,       "Multiplier",        "Your point multiplier goes up with every five tris you collect." ),
         new ItemUnlock ( ItemID.Feature_UserWorldPortals, "World Portals",     "Portals to other worlds now appear." ),
         new ItemUnlock ( ItemID.Feature_BadgeArea2,       "Second Wing Decal", "Put a decal on your right wing too." ),
         new ItemUnlock ( ItemID.Feature_ApocalypseMode,   "Apocalypse",        "A new world where the sky falls on you." ),
