@@ -451,7 +451,7 @@ public static class Scene
     {
         foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
-            if (field.Attributes.HasFlag(FieldAttributes.NotSerialized) || field.GetValue(owner) is UnityEngine.Object value && value)
+            if (field.IsDefined(typeof(NonSerializedAttribute), false) || field.GetValue(owner) is UnityEngine.Object value && value)
             {
                 continue;
             }
