@@ -138,26 +138,41 @@ public static class Program
         return found;
     }
 
-    // The text stand-in of the renderer: each active screen with its visible labels and buttons.
+    // The text stand-in of the renderer: each active screen and the hint with their visible labels and buttons,
+    // nothing while no UI camera draws them (the VR UI camera draws them in VR mode).
     public static string Show()
     {
         StringBuilder text = new StringBuilder();
+        NGUIManager manager = NGUIManager.Instance();
+        if (manager && !manager.GetComponent<Camera>().enabled && !GameState.IsVRMode())
+        {
+            return string.Empty;
+        }
         foreach (NGUIScreen_Base screen in UnityEngine.Object.FindObjectsOfType<NGUIScreen_Base>())
         {
-            text.AppendLine("[" + screen.name + "]");
-            foreach (UILabel label in screen.GetComponentsInChildren<UILabel>())
-            {
-                if (!string.IsNullOrEmpty(label.text) && !label.GetComponentInParent<UIButton>())
-                {
-                    text.AppendLine("  " + label.name + ": " + label.text);
-                }
-            }
-            foreach (UIButton button in screen.GetComponentsInChildren<UIButton>())
-            {
-                UILabel label = button.GetComponentInChildren<UILabel>();
-                text.AppendLine("  (" + button.name + ")" + (label ? " " + label.text : string.Empty));
-            }
+            Show(text, screen.gameObject);
+        }
+        if (manager && manager.hintHighlight_Parent.activeInHierarchy)
+        {
+            Show(text, manager.hintHighlight_Parent);
         }
         return text.ToString();
+    }
+
+    static void Show(StringBuilder text, GameObject root)
+    {
+        text.AppendLine("[" + root.name + "]");
+        foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
+        {
+            if (!string.IsNullOrEmpty(label.text) && !label.GetComponentInParent<UIButton>())
+            {
+                text.AppendLine("  " + label.name + ": " + label.text);
+            }
+        }
+        foreach (UIButton button in root.GetComponentsInChildren<UIButton>())
+        {
+            UILabel label = button.GetComponentInChildren<UILabel>();
+            text.AppendLine("  (" + button.name + ")" + (label ? " " + label.text : string.Empty));
+        }
     }
 }

@@ -162,7 +162,7 @@ public static class Scene
         Event("GameHud_Activate", manager.gameHUD.gameObject, true);
         Event("GameHud_Deactivate", manager.gameHUD.gameObject, false);
         Event("DeathScreen_Activate", manager.screen_GameOver.gameObject, true);
-        Event("DeathScreen_Deactivate", manager.screen_GameOver.gameObject, false);
+        Event("DeathScreen_Deactivate", manager.screen_GameOver.gameObject, false, manager.screen_GameOver.playAgainBtn);
         Event("Pause_Activate", manager.gameHUD.resumeButton, true, manager.gameHUD.mainMenuButton, manager.gameHUD.cameraToggleButton);
         Event("Pause_Deactivate", manager.gameHUD.resumeButton, false, manager.gameHUD.mainMenuButton, manager.gameHUD.cameraToggleButton);
         Event("ActivateStandardDialog", manager.dialogScreen.gameObject, true);
@@ -206,7 +206,10 @@ public static class Scene
         Activator(Obj("Activate", pip), active.gameObject, true);
         Activator(Obj("Filled", pip), active.gameObject, false);
         hud.multiplierPipPrefab = pip;
-        hud.multiplierPipGrid = Add<UIGrid>(hud.gameObject, "MultiplierPipGrid");
+        hud.multiplierRoot = Obj("multiplierRoot", hud.gameObject);
+        hud.multiplierPipGrid = Add<UIGrid>(hud.multiplierRoot, "MultiplierPipGrid");
+        hud.multiplierLabel = Add<UILabel>(hud.multiplierRoot, "multiplierLabel");
+        hud.multiplierBG = Add<UISprite>(hud.multiplierRoot, "multiplierBG");
         hud.hudMsgObj = Obj("HudMessage", hud.gameObject);
         hud.hudMsgAnim = hud.hudMsgObj.transform;
         hud.messageLabel = Add<UILabel>(hud.hudMsgObj, "MessageLabel");
@@ -226,9 +229,9 @@ public static class Scene
         GameObject pauseMenu = Obj("PauseMenu", hud.gameObject);
         MakeButton(hud.resumeButton = Obj("ResumeButton", pauseMenu), "RESUME");
         MakeButton(hud.mainMenuButton = Obj("MainMenuButton", pauseMenu), "MAIN MENU");
-        MakeButton(hud.cameraToggleButton = Obj("CameraToggleButton", pauseMenu), "CAMERA");
+        MakeButton(hud.cameraToggleButton = Obj("CameraToggleButton", pauseMenu), null);
         hud.cameraModeLabel = Add<UILabel>(hud.cameraToggleButton, "CameraModeLabel");
-        MakeButton(hud.controlsToggleButton = Obj("ControlsToggleButton", pauseMenu), "CONTROLS");
+        MakeButton(hud.controlsToggleButton = Obj("ControlsToggleButton", pauseMenu), null);
         hud.controlsToggleLabel = Add<UILabel>(hud.controlsToggleButton, "ControlsLabel");
         hud.resumeButton.SetActive(false);
         hud.mainMenuButton.SetActive(false);
@@ -258,9 +261,9 @@ public static class Scene
         gameOver.highscoreBanner = Add<UILabel>(go, "HighscoreBanner");
         gameOver.highscoreBanner.text = "NEW HIGHSCORE!";
         gameOver.highscoreBanner.gameObject.SetActive(false);
-        MakeButton(gameOver.cameraToggleButton = Obj("CameraToggleButton", go), "CAMERA");
+        MakeButton(gameOver.cameraToggleButton = Obj("CameraToggleButton", go), null);
         gameOver.cameraModeLabel = Add<UILabel>(gameOver.cameraToggleButton, "CameraModeLabel");
-        MakeButton(gameOver.controlsToggleButton = Obj("ControlsToggleButton", go), "CONTROLS");
+        MakeButton(gameOver.controlsToggleButton = Obj("ControlsToggleButton", go), null);
         gameOver.controlsToggleLabel = Add<UILabel>(gameOver.controlsToggleButton, "ControlsLabel");
 
         GameObject panel = objectives.gameObject;

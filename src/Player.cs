@@ -261,13 +261,17 @@ public class Player : MonoBehaviour
         int points = TRI_POINTS * roundStats.multiplier;
         extraPoints += points;
         hudObj.AddPoints(points);
-        hudObj.AddTriComboPip();
+        bool multiplierUnlocked = StatsLogic().IsItemUnlocked(Stats(), ItemID.Feature_Multiplier);
+        if (multiplierUnlocked)
+        {
+            hudObj.AddTriComboPip();
+        }
 
         triCombo++;
         if (triCombo == TRI_COMBO_COUNT_MAX)
         {
             triCombo = 0;
-            if (StatsLogic().IsItemUnlocked(Stats(), ItemID.Feature_Multiplier))
+            if (multiplierUnlocked)
             {
                 roundStats.multiplier++;
                 roundStats.currentRoundMaxMultiplier = Mathf.Max(roundStats.currentRoundMaxMultiplier, roundStats.multiplier);

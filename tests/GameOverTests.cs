@@ -145,7 +145,7 @@ public class GameOverTests
         typeof(GooglePlayPlatform).GetField("mIsDemoMode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(platform, false);
         Game.Run("click HomeBtn", "wait 5");
         PlayRound(game);
-        Game.Run("wait 10");
+        Game.Run("wait 3", "click hintHighlight_Ok", "wait 10");
         Assert.DoesNotContain("(FullVersionBtn)", Game.Show());
         Game.Run("click PlayAgainBtn", "wait 1");
         Assert.Equal(CurrentGameState.GS_Playing, game.mCurrentState);

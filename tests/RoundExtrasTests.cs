@@ -16,7 +16,7 @@ public class RoundExtrasTests
         TextMesh marker = game.SpawnManager().GetComponentInChildren<TextMesh>();
         Assert.Equal("Personal Best (All Time): " + best.ToString("n0"), marker.text);
 
-        Game.Run("key RightArrow 0.5", "wait 10");
+        Game.Run("key RightArrow 0.5", "wait 12");
         Assert.True(marker == null);
         Assert.Equal("New all-time highscore!", NGUIManager.Instance().gameHUD.messageLabel.text);
     }

@@ -3,11 +3,12 @@ using Xunit;
 
 public class RoundTests
 {
-    // Plays the first world; seed 2 makes the powerup in the craft's line a jump.
+    // Plays the first world at level 2, where the multiplier shows; seed 2 makes the powerup in the craft's line a jump.
     public static GameState Play(params string[] options)
     {
         GameState game = Game.Start(options);
         game.FixedSeed = 2;
+        game.mStats.Level = 2;
         Game.Run("click worldsButton", "click buttonList/0", "wait 2");
         return game;
     }

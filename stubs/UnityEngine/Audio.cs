@@ -1,4 +1,5 @@
-// Stands in for the Unity engine's sound: nothing is heard; plays are recorded in AudioSource.plays.
+// Stands in for the Unity engine's sound: nothing is heard; each play prints a line naming the clip
+// and is recorded in AudioSource.plays.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -44,6 +45,7 @@ namespace UnityEngine
         public void Play()
         {
             m_Playing = true;
+            Debug.Log("Sound: " + (clip ? clip.name : "none"));
             plays.Add(new Played { source = this, clip = clip, volumeScale = 1f });
         }
         public void Stop() { m_Playing = false; }
@@ -51,6 +53,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
+            Debug.Log("Sound: " + (clip ? clip.name : "none"));
             plays.Add(new Played { source = this, clip = clip, volumeScale = volumeScale, oneShot = true });
         }
 
