@@ -44,11 +44,19 @@ public class NGUIScreen_Launch : NGUIScreen_Base
 
 	void onClickWorlds(GameObject obj)
 	{
+		if (splashScreen.activeSelf)
+		{
+			return;
+		}
 		NGUIManager.Instance().screen_Worlds.EnableScreenWithMode(WorldBrowseMode.BuiltIn);
 	}
 
 	void onClickOptions(GameObject obj)
 	{
+		if (splashScreen.activeSelf)
+		{
+			return;
+		}
 		NGUIManager.Instance().screen_Options.EnableScreen();
 	}
 }

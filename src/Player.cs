@@ -106,7 +106,7 @@ public class Player : MonoBehaviour
         if (dead || game.mCurrentState != CurrentGameState.GS_Playing)
             return;
 
-        if (cInput.GetButtonDown("Pause"))
+        if (cInput.GetButtonDown("Pause") && !NGUIManager.DrawingDialog())
         {
             game.TogglePause();
         }

@@ -12,7 +12,15 @@ public static class RTSInput
 	public static void InitializeInput()
 	{
 		joystickName = ControllerProfiles.ConnectedJoystick();
-		ResetAllInputs(true);
+		ResetAllInputs(false);
+		// the player's own bindings, which cInput keeps from the last run, stay; the profile's defaults fill the rest
+		foreach (string[] binding in currentProfile.bindings)
+		{
+			if (!cInput.IsKeyDefined(binding[0]))
+			{
+				cInput.SetKey(binding[0], binding[1], binding[2]);
+			}
+		}
 
 		cInput.SetAxis("Horiz", "Left", "Right");
 		cInput.SetAxis("Vert", "Down", "Up");

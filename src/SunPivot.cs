@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The sun: it turns from GameState.mMinSunAngle to mMaxSunAngle (about z) over secondsToSunset of
-/// round time and follows the player. The round is lost once it has set.
+/// round time and follows the player. The round is lost once it has set. In a world whose file says
+/// noSunset it stays where it rises.
 /// </summary>
 public class SunPivot : MonoBehaviour
 {
@@ -10,6 +11,7 @@ public class SunPivot : MonoBehaviour
 
     private float sunTime = 0f;
     private bool running = false;
+    private bool noSunset = false;
     private Player player;
     private Vector3 startEuler;
 
@@ -35,6 +37,7 @@ public class SunPivot : MonoBehaviour
         {
             sunTime = 0f;
         }
+        noSunset = def.noSunset;
         running = false;
         UpdateAngle();
     }
@@ -58,7 +61,10 @@ public class SunPivot : MonoBehaviour
     {
         if (running && player)
         {
-            sunTime += Time.deltaTime;
+            if (!noSunset)
+            {
+                sunTime += Time.deltaTime;
+            }
             transform.position = player.transform.position;
             UpdateAngle();
         }

@@ -5,6 +5,7 @@ public class WorldDefinition
 {
     public string worldName;
     public string worldAuthor;
+    public bool noSunset;
     public List<ChunkSpawnPattern> spawnPatterns = new List<ChunkSpawnPattern>();
 
     // clears what a round marked in the patterns, so the definition can be played again

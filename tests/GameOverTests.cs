@@ -85,17 +85,19 @@ public class GameOverTests
         Assert.Equal(CurrentGameState.GS_GameOver, game.mCurrentState);
     }
 
-    [Fact]
-    public void WorldsScreenOffersAnAdAtZeroLives()
+    [Theory]
+    [InlineData(false, 3, "label: Play")]
+    [InlineData(true, 0, "label: Watch ad to Play")]
+    public void WorldsScreenOffersAnAdAtZeroLives(bool offline, int lives, string label)
     {
-        GameState game = Game.Start();
+        GameState game = Game.Start(offline ? new string[] { "--offline" } : new string[0]);
         game.mDemoLives = 0;
         Game.Run("click worldsButton");
         Assert.Contains("label: Watch ad to Play", Game.Show());
 
         Game.Run("click buttonList/0", "wait 1");
-        Assert.Equal(GameState.LIVES, game.mDemoLives);
-        Assert.Contains("label: Play", Game.Show());
+        Assert.Equal(lives, game.mDemoLives);
+        Assert.Contains(label, Game.Show());
     }
 
     [Theory]

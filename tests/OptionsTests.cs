@@ -41,6 +41,11 @@ public class OptionsTests
         Assert.Equal("F", cInput.GetText("MenuAction", 1));
         Assert.False(Options().gameObject.activeSelf);
         Assert.Equal(KeyCode.F, NGUIManager.Instance().GetComponent<UICamera>().submitKey0);
+
+        Game.StartWithData(StandInSettings.PersistentDataPath);
+        Game.Run("click optionsButton", "click ControlsTab");
+        Assert.Equal("X", cInput.GetText("Action", 1));
+        Assert.Equal("X", Options().inputButtonList.transform.Find("0/btn_0/button_0").GetComponent<UILabel>().text);
     }
 
     [Fact]

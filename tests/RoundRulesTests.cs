@@ -98,6 +98,19 @@ public class RoundRulesTests
     }
 
     [Fact]
+    public void SunrisesSunDoesNotSet()
+    {
+        GameState game = Game.Start();
+        Game.Run("click worldsButton", "click NextWorldBtn", "click NextWorldBtn", "click NextWorldBtn", "click buttonList/0", "wait 0.5");
+        game.sunPivot.secondsToSunset = 0.1f;
+        Game.Run("wait 0.5");
+
+        Assert.Equal("Zen", game.currentMasterWorldInfo.localFile.name);
+        Assert.False(game.sunPivot.SunIsSet());
+        Assert.Equal(CurrentGameState.GS_Playing, game.mCurrentState);
+    }
+
+    [Fact]
     public void ARegionClearedAdvancesTheStage()
     {
         GameState game = RoundTests.Play();

@@ -91,8 +91,9 @@ public class RoundTests
         Assert.False(game.Paused());
         Assert.True(game.mPlayer.transform.position.x > x);
 
-        Game.Run("click PauseButton", "click MainMenuButton");
+        Game.Run("click PauseButton", "click MainMenuButton", "key Escape");
         Assert.Contains("Quit Round", Game.Show());
+        Assert.True(game.Paused());
         Game.Run("click OkButton", "wait 1");
 
         Assert.Equal(CurrentGameState.GS_LaunchScreen, game.mCurrentState);

@@ -19,4 +19,19 @@ public class StartTests
         Assert.Equal(1f, game.mOptions.mMusicVolume);
         Assert.True(game.mMusicGenerator.GetComponent<UnityEngine.AudioSource>().isPlaying);
     }
+
+    [Fact]
+    public void TheSplashTakesTheLaunchScreensClicks()
+    {
+        Game.Start();
+        NGUIScreen_Launch launch = NGUIManager.Instance().screen_Launch;
+        launch.DoStartupInit();
+        Game.Run("click worldsButton", "click optionsButton");
+        Assert.DoesNotContain("[Screen_Worlds]", Game.Show());
+        Assert.DoesNotContain("[Screen_Options]", Game.Show());
+
+        launch.FadeOutSplashScreen();
+        Game.Run("click worldsButton");
+        Assert.Contains("[Screen_Worlds]", Game.Show());
+    }
 }

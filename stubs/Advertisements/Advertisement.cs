@@ -1,4 +1,4 @@
-// Stands in for Unity Ads (legacy API): a placement is ready and its ad ends on the next frame as StandInSettings.AdResult says (Finished, Skipped, Failed, NotReady).
+// Stands in for Unity Ads (legacy API): a placement is ready when there is internet, and its ad ends on the next frame as StandInSettings.AdResult says (Finished, Skipped, Failed, NotReady).
 using System;
 
 namespace UnityEngine.Advertisements
@@ -14,7 +14,7 @@ namespace UnityEngine.Advertisements
     {
         public static bool IsReady(string placementId)
         {
-            return StandInSettings.AdResult != "NotReady";
+            return StandInSettings.AdResult != "NotReady" && Application.internetReachability != NetworkReachability.NotReachable;
         }
 
         public static void Show(string placementId, ShowOptions showOptions)

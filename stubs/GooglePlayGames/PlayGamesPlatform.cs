@@ -1,7 +1,9 @@
 // Stands in for Google Play Games (sign-in and its service side): one local player; scores and achievement progress kept in gpgs_stub.txt under persistentDataPath; answers come on the next frame.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
@@ -117,10 +119,10 @@ namespace GooglePlayGames
             return new Leaderboard(this);
         }
 
-        // The local player's best score on the board within the time scope.
+        // The local player's best score on the board within the time scope, ranked 1 + the better scores there.
         Score BestScore(string board, TimeScope scope)
         {
-            Score best = null;
+            List<long> values = new List<long>();
             if (!File.Exists(StorePath))
                 return null;
             DateTime now = DateTime.UtcNow;
@@ -133,10 +135,12 @@ namespace GooglePlayGames
                 DateTime date = DateTime.Parse(entry[3], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
                 if ((scope == TimeScope.Today && date.Date != now.Date) || (scope == TimeScope.Week && date < now.AddDays(-7)))
                     continue;
-                if (best == null || value > best.value)
-                    best = new Score(user.id, value);
+                values.Add(value);
             }
-            return best;
+            if (values.Count == 0)
+                return null;
+            long best = values.Max();
+            return new Score(user.id, best, 1 + values.Count(v => v > best));
         }
 
         // There are no other players, so the local player is first on any board, world or friends.
@@ -189,15 +193,16 @@ namespace GooglePlayGames
 
         class Score : IScore
         {
-            public Score(string userID, long value)
+            public Score(string userID, long value, int rank)
             {
                 this.userID = userID;
                 this.value = value;
+                this.rank = rank;
             }
 
             public string userID { get; private set; }
             public long value { get; private set; }
-            public int rank { get { return 1; } }
+            public int rank { get; private set; }
             public string formattedValue { get { return value.ToString(CultureInfo.InvariantCulture); } }
         }
     }

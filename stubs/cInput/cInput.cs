@@ -1,4 +1,5 @@
-// Stands in for cInput 2 (key remapping asset): actions with two key bindings, axes from two actions, rebinding by scanning for the next key pressed.
+// Stands in for cInput 2 (key remapping asset): actions with two key bindings, kept in PlayerPrefs from one run to the next,
+// axes from two actions, rebinding by scanning for the next key pressed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,6 +21,23 @@ public class cInput : MonoBehaviour
     public static void SetKey(string action, string primary, string secondary = "")
     {
         keys[action] = new string[] { primary, secondary };
+        SaveKey(action);
+    }
+
+    static void SaveKey(string action)
+    {
+        PlayerPrefs.SetString("cInput_" + action, string.Join("|", keys[action]));
+    }
+
+    // The action's bindings, read from PlayerPrefs the first time; null when the action is not defined.
+    static string[] Bindings(string action)
+    {
+        string[] bindings;
+        if (!keys.TryGetValue(action, out bindings) && PlayerPrefs.HasKey("cInput_" + action))
+        {
+            bindings = keys[action] = PlayerPrefs.GetString("cInput_" + action).Split('|');
+        }
+        return bindings;
     }
 
     public static void SetAxis(string axis, string negativeAction, string positiveAction)
@@ -29,13 +47,13 @@ public class cInput : MonoBehaviour
 
     public static bool IsKeyDefined(string action)
     {
-        return keys.ContainsKey(action);
+        return Bindings(action) != null;
     }
 
     public static string GetText(string action, int input)
     {
-        string[] bindings;
-        if (input < 1 || input > 2 || !keys.TryGetValue(action, out bindings))
+        string[] bindings = Bindings(action);
+        if (input < 1 || input > 2 || bindings == null)
             return string.Empty;
         return bindings[input - 1];
     }
@@ -50,8 +68,8 @@ public class cInput : MonoBehaviour
 
     static bool AnyBinding(string action, Func<KeyCode, bool> pressed)
     {
-        string[] bindings;
-        if (!keys.TryGetValue(action, out bindings))
+        string[] bindings = Bindings(action);
+        if (bindings == null)
         {
             Debug.LogError("cInput: action '" + action + "' is not defined");
             return false;
@@ -94,7 +112,7 @@ public class cInput : MonoBehaviour
     // The next key pressed that is not forbidden becomes binding 'input' (1 or 2) of the action.
     public static void ChangeKey(string action, int input)
     {
-        if (!keys.ContainsKey(action) || input < 1 || input > 2)
+        if (Bindings(action) == null || input < 1 || input > 2)
         {
             Debug.LogError("cInput: can't change binding " + input + " of '" + action + "'");
             return;
@@ -120,6 +138,7 @@ public class cInput : MonoBehaviour
             if (key != KeyCode.None && !forbiddenKeys.Contains(key) && Input.GetKeyDown(key))
             {
                 keys[scanAction][scanInput - 1] = key.ToString();
+                SaveKey(scanAction);
                 scanAction = null;
                 return;
             }
