@@ -114,7 +114,7 @@ public static class Program
             case "quit":
                 return false;
             default:
-                Console.WriteLine("Commands: click <object>, key <KeyCode> [seconds], type <object> <text>, drag <dx>, wait <seconds>, show, quit");
+                Console.WriteLine("Commands: click <object>, key <KeyCode>[+<KeyCode>...] [seconds], type <object> <text or slider value>, drag <dx>, wait <seconds>, show, quit");
                 break;
         }
         return true;

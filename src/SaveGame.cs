@@ -97,19 +97,6 @@ public static class SaveGame
         saveData[key] = value;
     }
 
-    public static string GetString(string key, string defaultValue)
-    {
-        object value;
-        if (saveData.TryGetValue(key, out value) && value is string)
-            return (string)value;
-        return defaultValue;
-    }
-
-    public static void SetString(string key, string value)
-    {
-        saveData[key] = value;
-    }
-
     public static void SerializeItem(ref int value, string key, bool save, int defaultValue)
     {
         if (save)

@@ -18,11 +18,9 @@ public class WorldSpawnManager : MonoBehaviour
     private static float RECYCLE_BEHIND_DISTANCE = 50f;
     private static float START_GAP = 150f;
 
-    // classIdx of the world files' spawn objects
+    // classIdx of the world files' spawn objects (1 is a tri, 3 a portal)
     public const int CLASS_BUILDING = 0;
-    public const int CLASS_TRI = 1;
     public const int CLASS_POWERUP = 2;
-    public const int CLASS_PORTAL = 3;
 
     private static GameObject[] spawnTemplates;
 

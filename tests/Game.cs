@@ -21,8 +21,8 @@ public static class Game
     // Starts again over the data folder of an earlier start, as a second launch of the app would.
     public static GameState StartWithData(string dataFolder, params string[] args)
     {
-        RestoreStatics();
         StandInEngine.Reset();
+        RestoreStatics();
         StandInSettings.PersistentDataPath = dataFolder;
         Log = new StringWriter();
         Console.SetOut(Log);
@@ -48,7 +48,7 @@ public static class Game
         return Program.Show();
     }
 
-    // Statics keep their start-up values from one test to the next; collections that started empty are emptied.
+    // Statics keep their start-up values from one test to the next; collections that started empty, read-only ones too, are emptied.
     static void RestoreStatics()
     {
         Assembly[] assemblies = { typeof(GameState).Assembly, typeof(StandInEngine).Assembly, typeof(Program).Assembly };
@@ -65,7 +65,7 @@ public static class Game
                     }
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (!field.IsLiteral && !field.IsInitOnly)
+                        if (!field.IsLiteral)
                         {
                             initialStatics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
                         }
@@ -85,7 +85,10 @@ public static class Game
                     continue;
                 }
             }
-            entry.Key.SetValue(null, value);
+            if (!entry.Key.IsInitOnly)
+            {
+                entry.Key.SetValue(null, value);
+            }
         }
     }
 }

@@ -138,9 +138,10 @@ public class GameOverTests
         Assert.True(Platform.IsLimitedDemo());
         Assert.Contains("(FullVersionBtn)", Game.Show());
 
-        // A purchase answered with no receipt that validates unlocks nothing.
+        // A purchase of the full version, the store's one non-consumable, with no receipt that validates unlocks nothing.
         GooglePlayPlatform platform = Object.FindObjectOfType<GooglePlayPlatform>();
-        platform.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition("full", ProductType.NonConsumable))));
+        IStoreController store = (IStoreController)typeof(GooglePlayPlatform).GetField("mStoreController", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform);
+        platform.ProcessPurchase(new PurchaseEventArgs(System.Array.Find(store.products.all, p => p.definition.type == ProductType.NonConsumable)));
         Assert.True(Platform.IsLimitedDemo());
 
         // Paid, as only a test may make it: the full version then plays on with no lives left.

@@ -25,8 +25,10 @@ public class RoundExtrasTests
     public void UIViewportFollowsItsMarkers()
     {
         Game.Start();
+        // 720 pixels high for 7.2 units: 100 pixels a unit, centred on the 1280x720 screen.
         Camera source = new GameObject("Source").AddComponent<Camera>();
         source.orthographic = true;
+        source.orthographicSize = 3.6f;
         GameObject go = new GameObject("Minimap");
         Camera cam = go.AddComponent<Camera>();
         UIViewport viewport = go.AddComponent<UIViewport>();
@@ -34,10 +36,8 @@ public class RoundExtrasTests
         viewport.fullSize = 2f;
         viewport.topLeft = new GameObject("TL").transform;
         viewport.bottomRight = new GameObject("BR").transform;
-        Vector3 tl = new Vector3(Screen.width * 0.1f, Screen.height * 0.8f, 0);
-        Vector3 br = new Vector3(Screen.width * 0.3f, Screen.height * 0.2f, 0);
-        viewport.topLeft.position = source.ScreenToWorldPoint(tl);
-        viewport.bottomRight.position = source.ScreenToWorldPoint(br);
+        viewport.topLeft.position = new Vector3(-5.12f, 2.16f, 0);
+        viewport.bottomRight.position = new Vector3(-2.56f, -2.16f, 0);
         Game.Run("wait 0.1");
 
         Assert.Equal(0.1f, cam.rect.x, 3);

@@ -8,13 +8,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hungarian = 18, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian,
-        Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai,
-        Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-    }
+    public enum SystemLanguage { English }
 
     public static class Application
     {
@@ -32,8 +26,6 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
         public static string identifier { get { return "com.standin.game"; } }
-        public static string version { get { return "1.0"; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability
         {
             get { return StandInSettings.Offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; }
@@ -46,9 +38,7 @@ namespace UnityEngine
             StandInEngine.SendToActiveObjects("OnApplicationFocus", false);
             StandInEngine.SendToActiveObjects("OnApplicationFocus", true);
         }
-        public static void Quit() { Console.WriteLine("Application.Quit"); }
 
-        internal static void Reset() { targetFrameRate = -1; }
     }
 
     public struct Resolution
@@ -78,7 +68,6 @@ namespace UnityEngine
             Screen.height = height;
             fullScreen = fullscreen;
         }
-        internal static void Reset() { SetResolution(1280, 720, false); }
     }
 
     public static class QualitySettings
@@ -86,16 +75,9 @@ namespace UnityEngine
         static int s_Level = 5;
         public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
         public static int GetQualityLevel() { return s_Level; }
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = Mathf.Clamp(index, 0, names.Length - 1); }
         public static int vSyncCount { get; set; } = 1;
         public static float shadowDistance { get; set; } = 150f;
-        internal static void Reset()
-        {
-            s_Level = 5;
-            vSyncCount = 1;
-            shadowDistance = 150f;
-        }
     }
 
     public static class Debug
@@ -104,65 +86,43 @@ namespace UnityEngine
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
         public static void Log(object message) { Console.WriteLine(Text(message)); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + Text(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + Text(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
     }
 
-    // Kept in a file under persistentDataPath, written on every change.
+    // Strings kept in a file under persistentDataPath, a line each, written on every change.
     public static class PlayerPrefs
     {
-        static Dictionary<string, object> s_Prefs;
+        static Dictionary<string, string> s_Prefs;
 
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
-        static Dictionary<string, object> Prefs
+        static Dictionary<string, string> Prefs
         {
             get
             {
                 if (s_Prefs != null) return s_Prefs;
-                s_Prefs = new Dictionary<string, object>();
+                s_Prefs = new Dictionary<string, string>();
                 if (File.Exists(FilePath))
                     foreach (string line in File.ReadAllLines(FilePath))
                     {
                         string[] p = line.Split('\t');
-                        if (p.Length != 3) continue;
-                        string key = Uri.UnescapeDataString(p[1]), value = Uri.UnescapeDataString(p[2]);
-                        s_Prefs[key] = p[0] == "i" ? int.Parse(value) : p[0] == "f" ? float.Parse(value, System.Globalization.CultureInfo.InvariantCulture) : (object)value;
+                        if (p.Length == 2) s_Prefs[Uri.UnescapeDataString(p[0])] = Uri.UnescapeDataString(p[1]);
                     }
                 return s_Prefs;
             }
         }
-        static void Set(string key, object value) { Prefs[key] = value; Save(); }
-        static T Get<T>(string key, T defaultValue) { return Prefs.TryGetValue(key, out object v) && v is T t ? t : defaultValue; }
 
-        public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value); }
-        public static int GetInt(string key) { return Get(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-        public static string GetString(string key) { return Get(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
-        public static void Save()
+        public static void SetString(string key, string value)
         {
+            Prefs[key] = value;
             var sb = new StringBuilder();
             foreach (var pair in Prefs)
-            {
-                string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
-                string value = pair.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : pair.Value.ToString();
-                sb.Append(type).Append('\t').Append(Uri.EscapeDataString(pair.Key)).Append('\t').Append(Uri.EscapeDataString(value)).Append('\n');
-            }
+                sb.Append(Uri.EscapeDataString(pair.Key)).Append('\t').Append(Uri.EscapeDataString(pair.Value)).Append('\n');
             File.WriteAllText(FilePath, sb.ToString());
         }
-        internal static void Reset() { s_Prefs = null; }
+        public static string GetString(string key) { return Prefs.TryGetValue(key, out string value) ? value : ""; }
+        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
     }
 
     public class TextAsset : Object
@@ -199,7 +159,6 @@ namespace UnityEngine
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        internal static void Reset() { visible = true; }
     }
 
     public static class Gizmos

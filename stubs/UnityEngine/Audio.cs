@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AudioSpeakerMode { Raw = 0, Mono = 1, Stereo = 2, Quad = 3, Surround = 4, Mode5point1 = 5, Mode7point1 = 6, Prologic = 7 }
+    public enum AudioSpeakerMode { Stereo = 2 }
 
     public static class AudioSettings
     {
@@ -13,13 +13,11 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length { get { return 0f; } }
     }
 
     public class AudioListener : Behaviour
     {
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
     }
 
     public class AudioSource : Behaviour
@@ -37,7 +35,7 @@ namespace UnityEngine
 
         [System.NonSerialized] bool m_Playing;
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
+        public float volume = 1f;
         public bool loop;
 
         // Clips hold no sound (length 0), so only a looping source goes on playing.
@@ -49,19 +47,10 @@ namespace UnityEngine
             plays.Add(new Played { source = this, clip = clip, volumeScale = 1f });
         }
         public void Stop() { m_Playing = false; }
-        public void Pause() { m_Playing = false; }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             Debug.Log("Sound: " + (clip ? clip.name : "none"));
             plays.Add(new Played { source = this, clip = clip, volumeScale = volumeScale, oneShot = true });
-        }
-
-        internal static void Reset()
-        {
-            plays.Clear();
-            AudioListener.pause = false;
-            AudioListener.volume = 1f;
         }
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public struct LayerMask
@@ -48,19 +47,11 @@ namespace UnityEngine
         public int value { get; set; }
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
-        public static string LayerToName(int layer) { return s_Names.TryGetValue(layer, out string n) ? n : ""; }
         public static int NameToLayer(string layerName)
         {
             foreach (var pair in s_Names)
                 if (pair.Value == layerName) return pair.Key;
             return -1;
-        }
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-                if (NameToLayer(n) >= 0) mask |= 1 << NameToLayer(n);
-            return mask;
         }
     }
 
@@ -72,10 +63,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             return SphereCast(origin, 0f, direction, out hitInfo, maxDistance, layerMask);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(origin, direction, out RaycastHit hit, maxDistance, layerMask);
         }
 
         // The sphere is swept as a ray against each box grown by the radius.
@@ -166,6 +153,5 @@ namespace UnityEngine
             pair.Value.gameObject.Deliver(message, pair.Key);
         }
 
-        internal static void Reset() { s_Touching.Clear(); }
     }
 }

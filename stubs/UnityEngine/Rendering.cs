@@ -11,7 +11,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float orthographicSize = 5f;
         public bool orthographic;
-        public float depth;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
         // The enabled camera tagged "MainCamera", else the first enabled one.
@@ -45,31 +44,10 @@ namespace UnityEngine
             Rect r = pixelRect;
             return new Vector3(r.x + r.width / 2f + local.x * k, r.y + r.height / 2f + local.y * k, local.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            Rect r = pixelRect;
-            float k = orthographic ? Scale : Scale / position.z;
-            var local = new Vector3((position.x - r.x - r.width / 2f) / k, (position.y - r.y - r.height / 2f) / k, position.z);
-            return transform.position + transform.rotation * local;
-        }
     }
 
     public class Renderer : Component
     {
-        Material[] m_Materials = new Material[0];
-        public bool enabled { get; set; } = true;
-        public Material sharedMaterial
-        {
-            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { if (m_Materials.Length > 0) m_Materials[0] = value; else m_Materials = new[] { value }; }
-        }
-        public Material material
-        {
-            get { if (sharedMaterial == null) sharedMaterial = new Material(); return sharedMaterial; }
-            set { sharedMaterial = value; }
-        }
-        public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
-        public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
     }
 
     public class Projector : Behaviour
@@ -88,7 +66,6 @@ namespace UnityEngine
             m_Textures = new Dictionary<string, Texture>(source.m_Textures);
             name = source.name;
         }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
         public Texture GetTexture(string name) { return m_Textures.TryGetValue(name, out Texture t) ? t : null; }
     }
@@ -130,14 +107,6 @@ namespace UnityEngine
             Chunk(png, "IEND", new byte[0]);
             return png.ToArray();
         }
-        // Takes the size from a PNG's header; the pixels stay blank.
-        public bool LoadImage(byte[] data)
-        {
-            if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
-            width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-            height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-            return true;
-        }
 
         static void BigEndian(byte[] b, int at, int v)
         {
@@ -163,6 +132,5 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 }

@@ -58,7 +58,7 @@ namespace UnityEngine
                 if (c.Ready(endOfFrame)) c.Advance();
         }
 
-        // Drops every object without messages and clears every static of the stand-in.
+        // Drops every object without messages (tests start each game afresh).
         public static void Reset()
         {
             foreach (GameObject go in s_Objects)
@@ -71,16 +71,6 @@ namespace UnityEngine
             s_PendingStart.Clear();
             s_Coroutines.Clear();
             s_Destroys.Clear();
-            Time.Reset();
-            Input.Reset();
-            PlayerPrefs.Reset();
-            Physics.Reset();
-            Screen.Reset();
-            Application.Reset();
-            QualitySettings.Reset();
-            Cursor.Reset();
-            AudioSource.Reset();
-            Random.InitState(Environment.TickCount);
         }
 
         // Sends a message to every active root object and its children.
@@ -180,12 +170,6 @@ namespace UnityEngine
             unscaledTime += dt;
             deltaTime = dt * s_TimeScale;
             time += deltaTime;
-        }
-        internal static void Reset()
-        {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
-            frameCount = 0;
-            s_TimeScale = 1f;
         }
     }
 }
