@@ -71,6 +71,7 @@ public class RoundExtrasTests
     {
         GameState game = Game.Start("--autotest");
         game.FixedSeed = 2;
+        Random.InitState(1);
         Game.Run("click worldsButton", "click buttonList/0", "wait 10");
         Assert.NotEqual(0f, game.mPlayer.transform.position.z);
         Game.Run("wait 35");
