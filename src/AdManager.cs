@@ -14,13 +14,12 @@ public class AdManager
 
 	public static void ShowAd(string adType, AdCallback callback)
     {
-        // The callback is stored before the readiness check, so when the placement isn't ready it
-        // is kept but not invoked.
         finishedCallback = callback;
 
         if (!Advertisement.IsReady(adType))
         {
             Debug.Log(string.Format("Ads not ready for placement"));
+            finishedCallback.Invoke(false, "Ad not ready");
             return;
         }
 

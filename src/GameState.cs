@@ -1065,7 +1065,7 @@ public class GameState : MonoBehaviour {
 
     public long GetWorldTimeLeftMS()
     {
-        long timeSinceLastFetch = (long)(Time.time - timeLeftFetchedTime) * 1000;       
+        long timeSinceLastFetch = (long)((Time.time - timeLeftFetchedTime) * 1000);       
         if (todaysWorldTimeLeftMS == -1)
         {
             return -1;

@@ -828,6 +828,8 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
                 (string failReason) => {
                     Debug.Log("DoLoadOnline failed: " + failReason);
                     //don't care if fail and we're forceloading
+                    if (forceLocalVersion)
+                        mergedKeys = data;
                 })
             );
 
@@ -1039,6 +1041,7 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
         else
         {
             onFailed("User not logged into Google Play Games.");
+            finished = true;
             yield return null;
         }
 

@@ -187,11 +187,11 @@ public class NGUIManager : MonoBehaviour
 		// The first call detaches the prefab from its parent and deactivates it. Later calls
 		// return it as it is.
 		if(!relayInfoInitialized){
-			relayInfoPrefab.SetActive(false);
-			relayInfoPrefab.transform.parent = null;
+			runInfoPrefab.SetActive(false);
+			runInfoPrefab.transform.parent = null;
 			relayInfoInitialized = true;
 		}
-		return relayInfoPrefab;
+		return runInfoPrefab;
 	}
 	
 	public static bool DrawingDialog(){
@@ -460,7 +460,7 @@ public class NGUIManager : MonoBehaviour
 	public void UnlockButtonSelection(){
 		// Restores the stored links and turns back on only the colliders that the lock turned off.
 		if(lockedButtonSelection){
-			UIKeyNavigation buttonKeyNav = lockedButtonSelection.GetComponent<UIButtonKeys>();
+			UIKeyNavigation buttonKeyNav = lockedButtonSelection.GetComponent<UIKeyNavigation>();
 			buttonKeyNav.onLeft = lockedButtonKeyDirections[0];
 			buttonKeyNav.onRight = lockedButtonKeyDirections[1];
 			buttonKeyNav.onUp = lockedButtonKeyDirections[2];
@@ -523,7 +523,8 @@ public class NGUIManager : MonoBehaviour
 		// A null author hides the author label.
 		if(userWorldMsg_Author && authorName != null){
 			userWorldMsg_Author.text = authorName;
-		}else{
+			userWorldMsg_Author.gameObject.SetActive(true);
+		}else if(userWorldMsg_Author){
 			userWorldMsg_Author.gameObject.SetActive(false);
 		}
 		

@@ -202,9 +202,9 @@ public class NGUIScreen_Badge : MonoBehaviour
         PlayerStats stats = GameState.Instance().mStatsLogic;
         PlayerCurrentStats currentStats = GameState.Instance().mStats;
 
-        // The clicked row's name is parsed as its index into decalList. Row names must be plain
-        // integers that match the order rows were added.
-        ItemID itemId = decalList[int.Parse(gobj.name)];
+        // The clicked row's name is parsed as its index among the decals that have an unlock
+        // entry, the ones UpdateDecalList adds rows for, in that order.
+        ItemID itemId = decalList.FindAll(decal => stats.GetItemUnlock(decal) != null)[int.Parse(gobj.name)];
         ItemUnlock item = stats.GetItemUnlock(itemId);
       
         if (isRightWing)

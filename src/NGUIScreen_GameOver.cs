@@ -380,7 +380,7 @@ public class NGUIScreen_GameOver : NGUIScreen_Base
 		}
 		else
 		{
-			int which = Random.Range(0, 2);
+			int which = Random.Range(0, 3);
 			string s = string.Empty;
 			string statString = string.Empty;
 			string deathInfo = string.Empty;

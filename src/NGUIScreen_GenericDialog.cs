@@ -117,7 +117,7 @@ public class NGUIScreen_GenericDialog : NGUIScreen_Base
 	                              StringDialogMessageValidate onOK, 
 	                              GenericDialogMessage onCancel)
 	{
-		DialogType ctype = showCancel ? DialogType.OK_CANCEL : DialogType.OK;
+		DialogType ctype = showOK ? (showCancel ? DialogType.OK_CANCEL : DialogType.OK) : (showCancel ? DialogType.CANCEL : DialogType.NO_BUTTONS);
 		DoDialog(title, message, ctype, null, onCancel, null);
 		
 		inputBox.gameObject.SetActive(true);
@@ -156,8 +156,6 @@ public class NGUIScreen_GenericDialog : NGUIScreen_Base
 	
 	void onClickOK(GameObject obj)
 	{
-		gameObject.SetActive(false);
-		
 		if (onOKInputMessage != null)
 		{
 			StringDialogMessageValidate validator = onOKInputMessage;

@@ -441,7 +441,7 @@ public class NGUIScreen_Leaderboards : NGUIScreen_Base
 				foundRank = rank;
 			}));
 
-			rankIndex = 1 + (HIGHSCORE_LIMIT * Mathf.FloorToInt((float)foundRank / (float)HIGHSCORE_LIMIT));
+			rankIndex = 1 + (HIGHSCORE_LIMIT * Mathf.FloorToInt((float)Mathf.Max(foundRank - 1, 0) / (float)HIGHSCORE_LIMIT));
 		}
 
 		int range = rankIndex + HIGHSCORE_LIMIT - 1;

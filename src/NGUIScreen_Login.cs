@@ -45,7 +45,7 @@ public class NGUIScreen_Login : NGUIScreen_Base {
 		if (UsernameObj && PasswordObj)
 		{
 			UsernameObj.GetComponent<UILabel>().text = defaultUsername;
-			PasswordObj.GetComponent<UILabel>().text = defaultPassword;
+			passwordInput.value = defaultPassword;
 		}
 		
 		// If we're prepopulated, assume the user here isn't offline and attempt to sign in

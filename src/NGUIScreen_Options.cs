@@ -527,9 +527,9 @@ public class NGUIScreen_Options : NGUIScreen_Base
 		}
 		
 		string button = cInput.GetText(ButtonNames[actionIndex], buttonIndex);
-		label.text = ControllerProfiles.GetUIImageForProfile(RTSInput.CurrentProfile(), button, true);
+		label.text = ControllerProfiles.GetUIImageForProfile(RTSInput.CurrentProfile(), button, buttonIndex != 1);
 		
-		backBtnDisabled = true;
+		StartCoroutine( ReEnableBackButton() );
 		sourceButton.GetComponent<Collider>().enabled = true;
 		sourceButton.SendMessage( "OnEnable", SendMessageOptions.DontRequireReceiver );
 		NGUIManager.SetSelectedObject( sourceButton );

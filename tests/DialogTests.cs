@@ -40,11 +40,13 @@ public class DialogTests
     {
         Game.Start();
         string typed = null;
-        NGUIManager.Instance().DialogWithInput("NAME", "Enter a name", true, false, delegate(string input) { typed = input; return string.Empty; }, null);
+        NGUIManager.Instance().DialogWithInput("NAME", "Enter a name", true, false, delegate(string input) { typed = input; return input.Length < 3 ? "Too short" : string.Empty; }, null);
 
         string shown = Game.Show();
         Assert.Contains("inputPrompt: Enter a name", shown);
         Assert.DoesNotContain("CancelButton", shown);
+        Game.Run("type InputBox Al", "click OkButton");
+        Assert.Contains("inputPrompt: Too short", Game.Show());
         Game.Run("type InputBox Ada", "click OkButton");
         Assert.Equal("Ada", typed);
         Assert.False(NGUIManager.Instance().DialogIsActive());
@@ -91,6 +93,10 @@ public class DialogTests
 
         Game.Run("click OfflineBtn");
         Assert.True(cancelled);
+        Assert.False(login.gameObject.activeSelf);
+
+        login.DoLoginDialog("cy", "secret", signIn, delegate { });
+        Assert.Equal("cy/secret", tried);
         Assert.False(login.gameObject.activeSelf);
 
         login.DoLoginDialog("bea", "", signIn, delegate { });
@@ -141,6 +147,16 @@ public class DialogTests
         Assert.Equal(manager.screen_Launch.optionsButton, nav.onDown);
         Game.Run("click optionsButton");
         Assert.True(manager.screen_Options.gameObject.activeSelf);
+
+        // A list row has plain key navigation, which comes back as well.
+        Game.Run("click ControlsTab");
+        UIKeyNavigation rowNav = manager.screen_Options.inputButtonList.transform.GetChild(0).GetComponent<UIKeyNavigation>();
+        GameObject below = rowNav.onDown;
+        manager.LockSelectionToButton(rowNav.gameObject);
+        manager.UnlockButtonSelection();
+        Assert.Equal(below, rowNav.onDown);
+        Game.Run("click Screen_Options/BackBtn");
+        Assert.False(manager.screen_Options.gameObject.activeSelf);
     }
 
     [Fact]

@@ -98,6 +98,7 @@ public class GameOverTests
         Game.Run("click buttonList/0", "wait 1");
         Assert.Equal(lives, game.mDemoLives);
         Assert.Contains(label, Game.Show());
+        Assert.Equal(offline, Game.Log.ToString().Contains("Ad not finished: Ad not ready"));
     }
 
     [Theory]
