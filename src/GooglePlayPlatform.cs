@@ -1139,7 +1139,7 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
         return null;
     }
 
-    public List<WorldInfo> GetLocaUserlUGCLevelInfo()
+    public List<WorldInfo> GetLocalUserUGCLevelInfo()
     {
         return null;
     }

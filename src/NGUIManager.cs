@@ -162,9 +162,9 @@ public class NGUIManager : MonoBehaviour
 			DoScreenHighlight(screen_Objectives.objectivesCenterObj, "Test Hint!", true, .6f);
 		}
 		
-		GameObject mouseOver = SelectedObject();
-		if(mouseOver != null){
-			lastKeyboardSelectedObject = mouseOver;
+		GameObject selected = SelectedObject();
+		if(selected != null){
+			lastKeyboardSelectedObject = selected;
 		}
 		
 		float xAxis = RTSInput.GetAxis("Horiz");
@@ -685,18 +685,18 @@ Debug.Log("Push selected object", selected);
 		if(!NGUIManager.Instance() || !NGUIManager.Instance().gameObject.activeInHierarchy){
 			return;
 		}
-		bool didPush = false;
+		bool didSelect = false;
 		// Throws away destroyed and inactive entries until it finds a usable one. If none is left,
 		// it auto-selects.
 		while(selectionStack.Count > 0){
 			GameObject selectObj = selectionStack.Pop();
 			if(selectObj && selectObj.activeInHierarchy){
 				SetSelectedObject(selectObj);
-				didPush = true;
+				didSelect = true;
 				break;
 			}
 		}
-		if(!didPush){
+		if(!didSelect){
 			NGUIManager.Instance().DoAutoSelect();
 		}
 	}

@@ -490,8 +490,8 @@ public class NGUIScreen_Leaderboards : NGUIScreen_Base
 
 		foreach (Transform child in list_Board.transform)
 		{
-			UILabel r = child.Find("username").GetComponent<UILabel>();
-			if (r != null && r.text == name)
+			UILabel usernameLabel = child.Find("username").GetComponent<UILabel>();
+			if (usernameLabel != null && usernameLabel.text == name)
 			{
 				Transform t = child.Find("Avatar BG/steamavatar");
 				if (t != null)
@@ -536,10 +536,10 @@ public class NGUIScreen_Leaderboards : NGUIScreen_Base
 
 	public void Update()
 	{
-		string a;
-		if (GetCountdownText(out a))
+		string countDownString;
+		if (GetCountdownText(out countDownString))
 		{
-			timeLeftLabel.text = a;
+			timeLeftLabel.text = countDownString;
 		}
 		else
 		{
