@@ -1055,7 +1055,7 @@ public class GameState : MonoBehaviour {
         todaysWorldTimeLeftMS = serverInfo.dateTimeLeft;
 
         timeLeftFetchedTime = Time.time;
-        DateCode = (long)serverInfo.dateCode;
+        DateCode = serverInfo.dateCode;
         // the date changed
         NGUIManager.Instance().gameObject.BroadcastMessage("OnServerDateUpdated", SendMessageOptions.DontRequireReceiver);
         Platform.SetLeaderboardDailyIndex(serverInfo.leaderboardIndex);
@@ -1528,7 +1528,7 @@ public class GameState : MonoBehaviour {
         overrideParms = new GameEnvironmentOverride();
         overrideParms.startStageIndex = portalSaveWorldState.region;
 
-        int portalSeed = (int)(GetDateSeed() % mLocalPortalWorlds.Count);
+        int portalSeed = GetDateSeed() % mLocalPortalWorlds.Count;
         WorldInfo wi = mLocalPortalWorlds[portalSeed];
 
         EnterGameMode(wi, overrideParms, () =>

@@ -137,7 +137,7 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
             }
             else
             {
-                Debug.Log("Authentication Failed: " + ((IUserProfile)Social.localUser).id);
+                Debug.Log("Authentication Failed: " + Social.localUser.id);
             }
             signInSuccess = success;
             proceed = true;
@@ -339,7 +339,7 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
 
             ILeaderboard leaderboard = Social.CreateLeaderboard();
             leaderboard.id = leaderboardName;
-            leaderboard.SetUserFilter(new string[] { ((IUserProfile)Social.localUser).id });
+            leaderboard.SetUserFilter(new string[] { Social.localUser.id });
 
             int rank = 0;
             long score = 0;
@@ -409,7 +409,7 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
         ILeaderboard board = Social.CreateLeaderboard();
         board.id = gPlayID;
         board.timeScope = TimeScope.Today;
-        board.SetUserFilter(new string[] { ((IUserProfile)Social.localUser).id });
+        board.SetUserFilter(new string[] { Social.localUser.id });
 
         board.LoadScores((bool result) =>
             {
@@ -458,7 +458,7 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
         //create server info
         DateTime now = System.DateTime.UtcNow;
 
-        int utcnow = (int) (now - new DateTime(1970, 1, 1)).Days;
+        int utcnow = (now - new DateTime(1970, 1, 1)).Days;
 
         TimeSpan currentTimeLeft = System.DateTime.UtcNow.Date.AddDays(1) - now;
 
@@ -675,7 +675,7 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
         Platform.SetStat("FURTHEST", stats.Level, true);
 
         long _score = SaveGame.GetLong("BasicHighscore", 0);
-        int intScore = (int)System.Math.Min((long)int.MaxValue, _score);
+        int intScore = (int)System.Math.Min(int.MaxValue, _score);
 
         Platform.SetStat("POINTS_RUN", intScore, true);
     }
