@@ -609,7 +609,7 @@ public class GameState : MonoBehaviour {
         }
 
         //force instantiate CylelinUser
-        CylelinUser flippUser = CylelinUser.Instance();
+        CylelinUser.Instance();
 
         
 
@@ -1281,8 +1281,7 @@ public class GameState : MonoBehaviour {
             Debug.Log("Entering game mode with overrideParms. Region: " + OverrideParms.startStageIndex);
         }
 
-        string saveKey = string.Empty;
-        saveKey = WorldBrowser.GetSaveKeyForLevel(worldInfo);
+        string saveKey = WorldBrowser.GetSaveKeyForLevel(worldInfo);
         
         if(SaveGame.GetInt(saveKey,0) == 0)
         {
@@ -1293,8 +1292,7 @@ public class GameState : MonoBehaviour {
 
         bPlayingApocalypseMode = (worldInfo.IsBuiltInWorld() && worldInfo.localFile.name.Contains("Apocalypse"));
 
-        bool useOptimization = false;
-        useOptimization = worldInfo.optimizedLoad;
+        bool useOptimization = worldInfo.optimizedLoad;
         if(!useOptimization)
         {
 

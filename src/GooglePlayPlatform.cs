@@ -99,8 +99,7 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
 
     static bool LoggedInToGPlay()
     {
-        bool val = true;
-        return (LoggedOn() == val && GameState.Instance().serverInfo != null);
+        return (LoggedOn() == true && GameState.Instance().serverInfo != null);
     }
 
     /// <summary>
@@ -532,7 +531,6 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
                 string stat = string.Empty;
 
                 GooglePlayAchievement achiev = achievs[i];
-                int statToUse = 0;
 
                 switch (achiev.name)
                 {
@@ -1004,9 +1002,7 @@ public class GooglePlayPlatform : MonoBehaviour, IPlatform, IStoreListener
         {
             if (status == SavedGameRequestStatus.Success)
             {
-                SaveGame.SaveKeyValue[] loadedData = null;
-
-                loadedData = SaveGame.ParseLoadedBytes(data);
+                SaveGame.SaveKeyValue[] loadedData = SaveGame.ParseLoadedBytes(data);
 
                 onComplete(loadedData);
                 finished = true;

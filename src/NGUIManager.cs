@@ -212,7 +212,6 @@ public class NGUIManager : MonoBehaviour
 			return;
 		}
 		
-		UICamera cam = (UICamera)gameObject.GetComponent(typeof(UICamera));
 		SetNGUIKeyInputs();
 		NGUILayerIndex = gameObject.layer ; 
 		//Deselect everything in our anchor, which is probably in an initial editor state.
@@ -270,8 +269,7 @@ public class NGUIManager : MonoBehaviour
 		// Waits a frame, then maps both MenuAction bindings from cInput to NGUI's submit keys.
 		yield return null;
 		UICamera cam = (UICamera)gameObject.GetComponent(typeof(UICamera));
-		string MenuAction = cInput.GetText("MenuAction",1);
-		cam.submitKey0 = cInput.String2Key(MenuAction);
+		cam.submitKey0 = cInput.String2Key(cInput.GetText("MenuAction",1));
 		
 		cam.submitKey1 = cInput.String2Key(cInput.GetText("MenuAction",2));
 	}
@@ -606,8 +604,6 @@ public class NGUIManager : MonoBehaviour
 			if(!Debug.isDebugBuild){
 				Cursor.visible = !enabled;
 			}
-			UICamera cam = Instance().gameObject.GetComponent(typeof(UICamera)) as UICamera;
-			
 			//Also deselect any selected objects. We need to do this so NGUI knows to look for new ones.
 			if(!enabled){
 				SetSelectedObject(null);

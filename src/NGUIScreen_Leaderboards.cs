@@ -56,11 +56,6 @@ public class NGUIScreen_Leaderboards : NGUIScreen_Base
 	List<LeaderboardMasterFilter> allMasterFilterTypes = new List<LeaderboardMasterFilter>();
 	private int currentMasterFilterIndex = 0;
 
-	public NGUIScreen_Leaderboards()
-		: base()
-	{
-	}
-
 	public override void OnEnable()
 	{
 		if (!initialized)

@@ -15,10 +15,6 @@ public class UserWorldPortal : SpawnObjectScriptBase
     /// </summary>
     private static double lastSpawnDistance = 0;
 
-    public UserWorldPortal()
-    {
-    }
-
     public override bool IsDynamic()
     {
 	    return true;
