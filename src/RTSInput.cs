@@ -14,13 +14,7 @@ public static class RTSInput
 		joystickName = ControllerProfiles.ConnectedJoystick();
 		ResetAllInputs(false);
 		// the player's own bindings, which cInput keeps from the last run, stay; the profile's defaults fill the rest
-		foreach (string[] binding in currentProfile.bindings)
-		{
-			if (!cInput.IsKeyDefined(binding[0]))
-			{
-				cInput.SetKey(binding[0], binding[1], binding[2]);
-			}
-		}
+		ApplyBindings(true);
 
 		cInput.SetAxis("Horiz", "Left", "Right");
 		cInput.SetAxis("Vert", "Down", "Up");
@@ -63,7 +57,16 @@ public static class RTSInput
 		currentProfile = ControllerProfiles.GetProfile(id);
 		if (applyBindings)
 		{
-			foreach (string[] binding in currentProfile.bindings)
+			ApplyBindings(false);
+		}
+	}
+
+	// Sets the actions to the profile's default keys; keepDefined leaves actions that already have bindings.
+	static void ApplyBindings(bool keepDefined)
+	{
+		foreach (string[] binding in currentProfile.bindings)
+		{
+			if (!keepDefined || !cInput.IsKeyDefined(binding[0]))
 			{
 				cInput.SetKey(binding[0], binding[1], binding[2]);
 			}
